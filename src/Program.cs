@@ -14,8 +14,10 @@ namespace Shrink_JPG
    }
 
    string strSource = args[0];
+   string strTarget = args[1];
    int intX = int.Parse(args[2]);
    int intY = int.Parse(args[3]);
+   string strQuality = args[4];
    bool blnBorder = bool.Parse(args[5]);
    string[] Text = new string[args.Length - 6];
    Array.Copy(args, 6, Text, 0, Text.Length);
@@ -25,16 +27,16 @@ namespace Shrink_JPG
    try
    {
      // A picture: resized, with the words as one caption.
-     mmStream = oConvert.NewResize(strSource, intX, intY, String.Join(" ", Text), blnBorder, "White", args[4], 12, false, true, "Arial");
+     mmStream = oConvert.NewResize(strSource, intX, intY, String.Join(" ", Text), blnBorder, "White", strQuality, 12, false, true, "Arial");
    }
    catch (ArgumentException)
    {
      // Not a picture: the file's icon tile, each word one line.
      System.Drawing.Bitmap bmpDocument = oConvert.IconToBitmap(strSource);
-     mmStream = oConvert.NewResize(bmpDocument, intX, intY, Text, blnBorder, "Black", args[4], 10, true, false, "Arial");
+     mmStream = oConvert.NewResize(bmpDocument, intX, intY, Text, blnBorder, "Black", strQuality, 10, true, false, "Arial");
    }
 
-   File.WriteAllBytes(args[1], mmStream.ToArray());
+   File.WriteAllBytes(strTarget, mmStream.ToArray());
    return 0;
  }
  }
