@@ -22,6 +22,10 @@ namespace Shrink_JPG
  // Anchors the icon to the bottom-right corner of the 50x50 tile, e.g. a 32x32 icon lands at
  // (17,17). An icon larger than 49 pixels gets a negative offset and is cropped.
  oDocument.DrawImage(bmp, new Rectangle(49 - bmp.Size.Width, 49 - bmp.Size.Height, bmp.Size.Width, bmp.Size.Height));
+ oDocument.Dispose();
+ sb.Dispose();
+ bmp.Dispose();
+ bmpIcon.Dispose();
  return bmpDocument;
  }
  public System.IO.MemoryStream NewResize(System.Drawing.Bitmap bmpSource, int intX, int intY, string[] Text, bool blnBorder, string strColor, string strQuality, int intTextSize, bool blnTopText, bool blnTextShadow, string strFontName)
@@ -82,14 +86,17 @@ namespace Shrink_JPG
  }
 
       System.Drawing.Brush sb2 = new SolidBrush(System.Drawing.Color.FromArgb(0, 0, 0));
+      Font fntText = new Font(strFontName, intTextSize, FontStyle.Regular, GraphicsUnit.Pixel);
       int j=0;
      foreach(string strLine in Text)
       {
     // Each entry of Text becomes one line, 12 pixels below the previous one, starting 4 pixels
     // from the top left.
-    g.DrawString(strLine, new Font("areal", 10, FontStyle.Regular, GraphicsUnit.Pixel), sb2, 4, 4 + (j * 12));
+    g.DrawString(strLine, fntText, sb2, 4, 4 + (j * 12));
     j++;  
       }  
+      fntText.Dispose();
+      sb2.Dispose();
  
  g.Dispose();
  // strQuality must parse as a whole number or long.Parse throws; the JPEG quality parameter runs 0
@@ -156,15 +163,20 @@ namespace Shrink_JPG
   if (intX > 50)
   {
     System.Drawing.Brush sb2 = new SolidBrush(System.Drawing.Color.FromArgb(0, 0, 0));
+    Font fntText = new Font(strFontName, intTextSize, FontStyle.Regular, GraphicsUnit.Pixel);
   
     // Black copy drawn one pixel right and down of the white copy that follows, giving a drop
     // shadow; the order matters so the white text ends on top.
-    g.DrawString(strText, new Font("areal", 12, FontStyle.Regular, GraphicsUnit.Pixel), sb2, 4, intY - 29);
+    g.DrawString(strText, fntText, sb2, 4, intY - 29);
+    sb2.Dispose();
     sb2 = new SolidBrush(System.Drawing.Color.FromArgb(255, 255, 255));
-    g.DrawString(strText, new Font("areal", 12, FontStyle.Regular, GraphicsUnit.Pixel), sb2, 3, intY - 30);
+    g.DrawString(strText, fntText, sb2, 3, intY - 30);
+    sb2.Dispose();
+    fntText.Dispose();
   }
   #endregion
   g.Dispose();
+  bmpSource.Dispose();
   return ChangeImageQualityToStream(bmp, long.Parse(strQuality));
 
  }

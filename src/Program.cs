@@ -34,6 +34,7 @@ namespace Shrink_JPG
      // Not a picture: the file's icon tile, each word one line.
      System.Drawing.Bitmap bmpDocument = oConvert.IconToBitmap(strSource);
      mmStream = oConvert.NewResize(bmpDocument, intX, intY, Text, blnBorder, "Black", strQuality, 10, true, false, "Arial");
+     bmpDocument.Dispose();
    }
 
    File.WriteAllBytes(strTarget, mmStream.ToArray());
