@@ -91,7 +91,11 @@ namespace Shrink_JPG.Tests
    ConvertImage oConvert = new ConvertImage();
 
    // "WW" 40 pixels high reaches past x = 50; at 10 or 12 pixels it ends before x = 30.
-   Bitmap bmpLines = new Bitmap(oConvert.NewResize(new Bitmap(NewPicture()), 200, 150, new string[] { "WW" }, false, "Black", "80", 40, true, false, "Arial"));
+   Bitmap bmpLines;
+   using (Bitmap bmpPicture = new Bitmap(NewPicture()))
+   {
+     bmpLines = new Bitmap(oConvert.NewResize(bmpPicture, 200, 150, new string[] { "WW" }, false, "Black", "80", 40, true, false, "Arial"));
+   }
    Assert.True(AnyPixel(bmpLines, new Rectangle(50, 4, 40, 40), c => c.R < 40), "the lines at 40 pixels");
    Bitmap bmpCaption = new Bitmap(oConvert.NewResize(NewPicture(), 200, 150, "WW", false, "White", "80", 40, false, true, "Arial"));
    Assert.True(AnyPixel(bmpCaption, new Rectangle(50, 120, 40, 30), c => c.R > 220), "the caption at 40 pixels");
