@@ -56,8 +56,6 @@ namespace Shrink_JPG
      }
   }
  
- DateTime dt = DateTime.Now;
- 
  // Put the new image together in bmp
  
  Bitmap bmp = new Bitmap(intX, intY);
@@ -129,8 +127,6 @@ namespace Shrink_JPG
      }
    }
  #endregion
-
-  DateTime dt = DateTime.Now;
 
   // Put the new image together in bmp
 
