@@ -183,9 +183,6 @@ namespace Shrink_JPG
  /// </summary>
  private System.IO.MemoryStream ChangeImageQualityToStream(System.Drawing.Image OriginalImage, long compressionValue)
  {
-   long mCompressImageValue = compressionValue;
-
-
    //Get image codec info.
    System.Drawing.Imaging.ImageCodecInfo myImageCodecInfo;
    System.Drawing.Imaging.Encoder myEncoder;
@@ -203,7 +200,7 @@ namespace Shrink_JPG
      myEncoderParameters = new System.Drawing.Imaging.EncoderParameters(1);
 
      //Set quality.
-     myEncoderParameter = new System.Drawing.Imaging.EncoderParameter(myEncoder, mCompressImageValue);
+     myEncoderParameter = new System.Drawing.Imaging.EncoderParameter(myEncoder, compressionValue);
      myEncoderParameters.Param[0] = myEncoderParameter;
 
      // If the encoder is not found or saving fails, the exception is swallowed and an empty stream
@@ -225,9 +222,6 @@ namespace Shrink_JPG
 
  private System.Drawing.Image ChangeImageQuality(System.Drawing.Image OriginalImage, long compressionValue)
  {
- 
-   long mCompressImageValue = compressionValue;
-
    //Get image codec info.
    System.Drawing.Imaging.ImageCodecInfo myImageCodecInfo;
    System.Drawing.Imaging.Encoder myEncoder;
@@ -245,7 +239,7 @@ namespace Shrink_JPG
      myEncoderParameters = new System.Drawing.Imaging.EncoderParameters(1);
      
      //Set quality.
-     myEncoderParameter = new System.Drawing.Imaging.EncoderParameter(myEncoder, mCompressImageValue);
+     myEncoderParameter = new System.Drawing.Imaging.EncoderParameter(myEncoder, compressionValue);
      myEncoderParameters.Param[0] = myEncoderParameter;
      
      OriginalImage.Save(mmStream, myImageCodecInfo, myEncoderParameters);
