@@ -256,7 +256,7 @@ namespace Shrink_JPG
  }
 
  //Method to get image codec into variable.
- private System.Drawing.Imaging.ImageCodecInfo GetEncoderInfo(string MYmimeType)
+ private System.Drawing.Imaging.ImageCodecInfo GetEncoderInfo(string mimeType)
  {
    int j;
  
@@ -267,7 +267,7 @@ namespace Shrink_JPG
 
    for (j = 0; j <= encoders.Length - 1; j++)
    {
-     if (encoders[j].MimeType == MYmimeType)
+     if (encoders[j].MimeType == mimeType)
      {
        return encoders[j];
      }
